@@ -1,0 +1,15 @@
+namespace GoogleMobileAds.Api
+{
+    /// <summary>
+    /// Gender value used for ad targeting.
+    /// </summary>
+    public enum Gender
+    {
+
+        Unknown,
+
+        Male,
+
+        Female
+    };
+}

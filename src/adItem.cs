@@ -1,0 +1,30 @@
+using UnityEngine;
+
+/// <summary>
+/// Built from one '&amp;'-separated record; a record with fewer than five fields throws.
+/// </summary>
+public class adItem {
+
+	public string Name;
+	public string AppKey;
+	public string IconName;
+	public string Introduce;
+
+	public string a_Detail;
+
+	public int a_Reward;
+
+	public Texture2D Texture;
+
+	public adItem (string data) {
+		string[] tmp = data.Split('&');
+
+		Name = tmp[0];
+		AppKey = tmp[1];
+		IconName = tmp[2];
+		Introduce = tmp[3];
+
+		// Throws if the fifth field is not an integer.
+		a_Reward = int.Parse(tmp[4]);
+	}
+}
