@@ -3,22 +3,6 @@ using System.Collections;
 using System.IO;
 using System.Linq;
 using System.Collections.Generic;
-public class adItem {
-	public string AppKey;
-	public string Name;
-	public string IconName;
-	public string Introduce;
-	public Texture2D  Texture;
-
-	public adItem (string sItem)  {
-		string[] Items   = sItem.Split ('^');
-
-		AppKey     = Items [0];
-		Name       = Items [1];
-		IconName   = Items [2];
-		Introduce  = Items [3];
-	}
-}
 public class csSelriLix : MonoBehaviour {
 	/// <summary>
 	///  ＠ 에드몹Appkey
@@ -36,11 +20,11 @@ public class csSelriLix : MonoBehaviour {
 	/// <summary>
 	///  ＠ IconURL
 	/// </summary>
-	private string BaseIconUrl   = "http://adserver.example/Icon";
+	public string BaseIconUrl   = "http://adserver.example/Icon";
 	/// <summary>
 	///  ＠ 동작URL
 	/// </summary>
-	private string BaseUrl       = "http://adserver.example:9696/Client/";
+	public string BaseUrl       = "http://adserver.example:9696/Client/";
 	/// <summary>
 	///  ＠ AD 배너 리스트
 	/// </summary>
