@@ -184,7 +184,7 @@ public class csSelriLix : MonoBehaviour {
 					string FileName = IconCachePath(AdList[AdList.Count()- 1].IconName);
 					if(FileName == null || ! File.Exists(FileName) )
 					{
-						RevEventImage(i-1,AdList[AdList.Count()- 1].IconName);
+						RevEventImage(AdList.Count()- 1,AdList[AdList.Count()- 1].IconName);
 					}else{
 						AdList[AdList.Count()- 1].Texture = LoadTextureFile(FileName);
 					}
@@ -271,6 +271,7 @@ public class csSelriLix : MonoBehaviour {
 	{
 		WWWForm wform = new WWWForm();
 		BaseData(wform);				
+		wform.AddField( "FeedType", FeedType );
 		wform.AddField( "GameFeed", GameFeed );
 		StartCoroutine(iLoadWebText((int)eWebText._GameFeed,this.BaseUrl+"GameFeed.aspx",wform));
 	}

@@ -49,7 +49,7 @@ public class AdClientTests {
 			"AdServer Client/RewardCheck.aspx " + keys + " RewardClear=0",
 			"AdServer Client/RewardCheck.aspx " + keys + " RewardClear=1",
 			"AdServer Client/RewardCheck.aspx " + keys + " RewardClear=1",
-			"AdServer Client/GameFeed.aspx " + keys + " GameFeed=Level up 5",
+			"AdServer Client/GameFeed.aspx " + keys + " FeedType=1 GameFeed=Level up 5",
 		}, posts.Take(4));
 		Assert.Matches("^AdServer Client/RankingFeed.aspx " + keys + " RankingFeed=\\d{3}$", posts[4]);
 		Assert.Equal(5, posts.Length);
