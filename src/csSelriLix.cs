@@ -47,9 +47,9 @@ public class csSelriLix : MonoBehaviour {
 	/// <summary>
 	///  Web연결Text Return
 	/// </summary>
-	public IEnumerator iLoadWebText(int ReturnIndex,string TextureUrl,WWWForm wform)
+	public IEnumerator iLoadWebText(int ReturnIndex,string Url,WWWForm wform)
 	{
-		WWW www = new WWW(TextureUrl,wform);
+		WWW www = new WWW(Url,wform);
 		yield return www;
 		
 		if (www.error == null) {
@@ -95,22 +95,22 @@ public class csSelriLix : MonoBehaviour {
 	/// <summary>
 	///  OnLoadWeb 결과 이미지
 	/// </summary>
-	void OnLoadWebTexture(bool Sucess,int ReturnIndex,System.Object ReturnValue)
+	void OnLoadWebTexture(bool Success,int ReturnIndex,System.Object ReturnValue)
 	{
 		eWebText _ID = (eWebText)ReturnIndex;
-		Debug.Log(Sucess+ "] OnLoadWebTexture:"+(eWebText)ReturnIndex);
+		Debug.Log(Success+ "] OnLoadWebTexture:"+_ID);
 		
-		if(!Sucess)
+		if(!Success)
 		{
 			Debug.Log("[Error] OnLoadWebTexture:"+ _ID);
 			return;
 		}else{
-			string FileName = IconCachePath(AdList[ReturnIndex-10000].IconName);
+			string FileName = IconCachePath(AdList[ReturnIndex-(int)eWebText._ADTexture].IconName);
 			if(FileName != null)
 			{
 				SaveTextureFile(FileName,ReturnValue as Texture2D);
 			}
-			AdList[ReturnIndex-10000].Texture = ReturnValue as Texture2D;
+			AdList[ReturnIndex-(int)eWebText._ADTexture].Texture = ReturnValue as Texture2D;
 		}
 	}
 
@@ -153,20 +153,20 @@ public class csSelriLix : MonoBehaviour {
 	/// <summary>
 	///  OnLoadWebText 결과
 	/// </summary>		
-	void OnLoadWebText(bool Sucess,int ReturnIndex,System.Object ReturnValue)
+	void OnLoadWebText(bool Success,int ReturnIndex,System.Object ReturnValue)
 	{
 		string sReturn = (string)ReturnValue;
 		eWebText _ID = (eWebText)ReturnIndex;
 		sReturn = sReturn.Trim();
 		
 		WebResult = sReturn;
-		if(!Sucess)
+		if(!Success)
 		{
 			Debug.Log("[Error] OnLoadWebText:"+ _ID + " / "+ sReturn);
 			return;
 		}
 		
-		Debug.Log("OnLoadWebText:"+_ID + " / "+ Sucess + " / "+ sReturn);
+		Debug.Log("OnLoadWebText:"+_ID + " / "+ Success + " / "+ sReturn);
 		string[] Returns = sReturn.Split ('|');
 		switch (_ID) {
 		case eWebText._GetList:
@@ -206,7 +206,7 @@ public class csSelriLix : MonoBehaviour {
 	/// </summary>		
 	public void RevEventImage(int index,string FileName)
 	{
-		StartCoroutine(iLoadWebTexture((10000+index),this.BaseIconUrl+"/"+FileName));
+		StartCoroutine(iLoadWebTexture((int)eWebText._ADTexture+index,this.BaseIconUrl+"/"+FileName));
 	}
 	#endregion
 	#region ----------------웹접속 postGetData---------
@@ -311,44 +311,44 @@ public class csSelriLix : MonoBehaviour {
 
 		GUI.Label( new Rect(0,y, 1000,100), "Appkey : "+ AppKey );
 		count += (int)x;
-		GUI.Label( new Rect(0,count, 1000,(int)x),"AndroidId>"+UserKey);
+		GUI.Label( new Rect(0,count, 1000,x),"AndroidId>"+UserKey);
 		count += (int)x;
-		if( GUI.Button( new Rect(0,count, 300,x*1) ,"프로그램시작\nGet_GameStart") )
+		if( GUI.Button( new Rect(0,count, 300,x) ,"프로그램시작\nGet_GameStart") )
 		{
 			Get_GameStart();
 		}
 		count += (int)x;
-		if( GUI.Button( new Rect(0,count, 300,x*1) ,"리스트\n(GetList)") )
+		if( GUI.Button( new Rect(0,count, 300,x) ,"리스트\n(GetList)") )
 		{
 			Get_GetList();//List 출력
 		}
 		count += (int)x;
-		if( GUI.Button( new Rect(0,count, 300,x*1) ,"광고진행체크\nRewardCheck(0)") )
+		if( GUI.Button( new Rect(0,count, 300,x) ,"광고진행체크\nRewardCheck(0)") )
 		{
 			Get_RewardCheck(0);
 		}
 		count += (int)x;
-		if( GUI.Button( new Rect(0,count, 300,x*1) ,"광고진행완료\nRewardCheck(1)") )
+		if( GUI.Button( new Rect(0,count, 300,x) ,"광고진행완료\nRewardCheck(1)") )
 		{
 			Get_RewardCheck(1);
 		}
 		count += (int)x;
-		if( GUI.Button( new Rect(0,count, 300,x*1) ,"게임정보\nGameFeed('5 Level Up')") )
+		if( GUI.Button( new Rect(0,count, 300,x) ,"게임정보\nGameFeed('5 Level Up')") )
 		{
 			Get_GameFeed(1,"Level up 5");
 		}
 		count += (int)x;
-		if( GUI.Button( new Rect(0,count, 300,x*1) ,"랭킹정보\nRankingFeed(100)") )
+		if( GUI.Button( new Rect(0,count, 300,x) ,"랭킹정보\nRankingFeed(100)") )
 		{
 			Get_RankingFeed(Random.Range(100,1000));//랭킹등록
 		}
 		count += (int)x;
-		if( GUI.Button( new Rect(0,count, 300,x*1) ,"종료") )
+		if( GUI.Button( new Rect(0,count, 300,x) ,"종료") )
 		{
 			Application.Quit();//종료
 		}
 		count += (int)x;		
-		GUI.Label( new Rect(0,count, 1000,x*1),"Result>"+WebResult);
+		GUI.Label( new Rect(0,count, 1000,x),"Result>"+WebResult);
 		int yy=0;
 		foreach(adItem row in AdList)
 		{
