@@ -106,7 +106,7 @@ public class StageManager : MonoBehaviour {
 	/// The number passed in is how many recent columns stay blocked; 1 blocks only the last one, 6
 	/// blocks all but one of the seven columns.
 	/// </summary>
-	void InitNEmoSetting (int pSeparateXnum) {
+	void InitNemoSetting (int pSeparateXnum) {
 		xList = new List<int>();
 
 		separateXnum = pSeparateXnum;
@@ -117,7 +117,7 @@ public class StageManager : MonoBehaviour {
 	/// With again set to true, the square reuses the current posX, so a burst stacks in one column,
 	/// or pattern 7 can place it by hand.
 	/// </summary>
-	void AllocateNemo (int nemoDowntype, bool again = false) {
+	void AllocateNemo (int nemoDownType, bool again = false) {
 		square nemo = nemoListInvisible[0];
 		GoVisible(nemo);
 
@@ -136,7 +136,7 @@ public class StageManager : MonoBehaviour {
 		}
 
 		nemo.transform.position = new Vector3(posX, 10, 95);
-		nemo.GoNemoDown(nemoDowntype);
+		nemo.GoNemoDown(nemoDownType);
 	}
 
 	IEnumerator PlayGame () {
@@ -148,7 +148,7 @@ public class StageManager : MonoBehaviour {
 
 		yield return new WaitForSeconds(1f);
 
-		InitNEmoSetting(1);
+		InitNemoSetting(1);
 
 
 		//둥둥
@@ -197,7 +197,7 @@ public class StageManager : MonoBehaviour {
 			switch (type) {
 			case 0:
 				//둥둥
-				InitNEmoSetting(1);
+				InitNemoSetting(1);
 				for (int i = 0; i < 10 ; ++i) {
 					AllocateNemo(nemoDownType);
 
@@ -207,7 +207,7 @@ public class StageManager : MonoBehaviour {
 				break;
 			case 1:
 				//둥둥x2
-				InitNEmoSetting(2);
+				InitNemoSetting(2);
 				for (int i = 0; i < 10 ; ++i) {
 					AllocateNemo(nemoDownType);
 					AllocateNemo(nemoDownType);
@@ -218,7 +218,7 @@ public class StageManager : MonoBehaviour {
 				break;
 			case 2:
 				//쌍마치
-				InitNEmoSetting(2);
+				InitNemoSetting(2);
 				for (int i = 0; i < 20 ; ++i) {
 					AllocateNemo(nemoDownType);
 
@@ -228,7 +228,7 @@ public class StageManager : MonoBehaviour {
 				break;
 			case 3:
 				//쌍쌍
-				InitNEmoSetting(2);
+				InitNemoSetting(2);
 
 				for (int i = 0; i < 10 ; ++i) {
 					AllocateNemo(0);
@@ -247,7 +247,7 @@ public class StageManager : MonoBehaviour {
 			case 4:
 				//가로
 				int sidePattern = Random.Range(0, 3);
-				InitNEmoSetting(3);
+				InitNemoSetting(3);
 
 				for (int i = 0; i < 15 ; ++i) {
 					AllocateNemo(nemoDownType);
@@ -275,7 +275,7 @@ public class StageManager : MonoBehaviour {
 			case 5:
 				//가로2
 				sidePattern = Random.Range(0, 3);
-				InitNEmoSetting(2);
+				InitNemoSetting(2);
 
 				for (int i = 0; i < 10 ; ++i) {
 					AllocateNemo(nemoDownType);
@@ -300,14 +300,14 @@ public class StageManager : MonoBehaviour {
 				break;
 			case 6:
 				//불규칙 연타
-				InitNEmoSetting(6);
+				InitNemoSetting(6);
 				for (int i = 0; i < 8 ; ++i) {
-					int fisrtNemo = Random.Range(1, 4);
-					for (int j = 0; j < fisrtNemo; ++j) {
+					int firstNemo = Random.Range(1, 4);
+					for (int j = 0; j < firstNemo; ++j) {
 						AllocateNemo(nemoDownType);
 					}
 					yield return new WaitForSeconds(0.5f);
-					for (int j = 0; j < 4 - fisrtNemo; ++j) {
+					for (int j = 0; j < 4 - firstNemo; ++j) {
 						AllocateNemo(nemoDownType);
 					}
 
@@ -361,7 +361,7 @@ public class StageManager : MonoBehaviour {
 
 	long GetDateTime () {
 		// Converts ticks (100 ns) to whole seconds.
-		return (long)((1.0/10000000) * System.DateTime.Now.Ticks);
+		return (long)((1.0/System.TimeSpan.TicksPerSecond) * System.DateTime.Now.Ticks);
 	}
 
 	/// <summary>

@@ -24,8 +24,8 @@ public class UIManager : MonoBehaviour {
 	/// These are reference canvas sizes. 25 steps of 4% make one full screen height or width per
 	/// slide.
 	/// </summary>
-	int screenHeight = (int)1600;
-	int screenWidth = (int)900;
+	int screenHeight = 1600;
+	int screenWidth = 900;
 
 
 	// Use this for initialization

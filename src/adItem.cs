@@ -17,14 +17,14 @@ public class adItem {
 	public Texture2D Texture;
 
 	public adItem (string data) {
-		string[] tmp = data.Split('&');
+		string[] fields = data.Split('&');
 
-		Name = tmp[0];
-		AppKey = tmp[1];
-		IconName = tmp[2];
-		Introduce = tmp[3];
+		Name = fields[0];
+		AppKey = fields[1];
+		IconName = fields[2];
+		Introduce = fields[3];
 
 		// Throws if the fifth field is not an integer.
-		a_Reward = int.Parse(tmp[4]);
+		a_Reward = int.Parse(fields[4]);
 	}
 }

@@ -39,11 +39,11 @@ public class square : MonoBehaviour {
 
 
 
-	public void GoNemoDown (int nemoDowntype) {
+	public void GoNemoDown (int nemoDownType) {
 		// Type 2 picks steady or stepped fall at random for each square.
-		int tmp = nemoDowntype == 2 ? Random.Range(0, 2) : nemoDowntype;
+		int downType = nemoDownType == 2 ? Random.Range(0, 2) : nemoDownType;
 
-		if (tmp == 0) {
+		if (downType == 0) {
 			StartCoroutine("NemoDown");
 		} else {
 			StartCoroutine("NemoDown2");
@@ -60,8 +60,8 @@ public class square : MonoBehaviour {
 	IEnumerator NemoDown2 () {
 		// The random lead-in from 0 to 14 steps puts stepped squares out of phase with one
 		// another.
-		int ss = Random.Range(0, 15);
-		for (int i = 0; i < ss; ++i) {
+		int leadInSteps = Random.Range(0, 15);
+		for (int i = 0; i < leadInSteps; ++i) {
 			transform.position = new Vector3(transform.position.x, transform.position.y - 0.25f, 95);
 			yield return new WaitForFixedUpdate();
 		}
@@ -94,7 +94,7 @@ public class square : MonoBehaviour {
 	}
 
 	public IEnumerator NemoSide1 () {
-		bool goLeft = Random.Range(0, 2) == 0 ? true : false;
+		bool goLeft = Random.Range(0, 2) == 0;
 
 		while (true) {
 			if (goLeft) {
